@@ -44,6 +44,7 @@ namespace Systems.Online.LorveVex
                 if ((SingletonTelemetryInstance == null))
                 {
                     DSOnline.CSharpIntegration.LogHandler.GetInstance().SetGlobalLogCallback(Log);
+                    DSOnline.CSharpIntegration.AssertHandler.GetInstance().SetGlobalAssertCallback(Assert);
 
                     // create the memory manager pool
                     if (DSOnline.CSharpIntegration.MemoryManager.GetInstance().ConstructMemoryPool())
