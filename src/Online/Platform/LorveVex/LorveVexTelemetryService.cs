@@ -41,7 +41,7 @@ namespace Systems.Online.LorveVex
             try
             {
                 // only do setup once, since multiple executions are costly
-                if ((SingletonTelemetryInstance == null))
+                if (SingletonTelemetryInstance == null)
                 {
                     DSOnline.CSharpIntegration.LogHandler.GetInstance().SetGlobalLogCallback(Log);
                     DSOnline.CSharpIntegration.AssertHandler.GetInstance().SetGlobalAssertCallback(Assert);
@@ -98,12 +98,12 @@ namespace Systems.Online.LorveVex
 
         public bool TrySetStat(string stateKey, string stateValue)
         {
-            return SingletonTelemetryInstance.IsValid() && !(SingletonTelemetryInstance.IsTerminated()) && SingletonTelemetryInstance.SetStateSerialized(stateKey, "\"" + stateValue + "\"");
+            return SingletonTelemetryInstance.IsValid() && !SingletonTelemetryInstance.IsTerminated() && SingletonTelemetryInstance.SetStateSerialized(stateKey, "\"" + stateValue + "\"");
         }
 
         public bool TrySubmitEvent(string eventKey, string eventDataByJson)
         {
-            return SingletonTelemetryInstance.IsValid() && !(SingletonTelemetryInstance.IsTerminated()) && SingletonTelemetryInstance.SubmitSerialized(eventKey, eventDataByJson);
+            return SingletonTelemetryInstance.IsValid() && !SingletonTelemetryInstance.IsTerminated() && SingletonTelemetryInstance.SubmitSerialized(eventKey, eventDataByJson);
         }
 
         public void SetPlatformID(String id)
