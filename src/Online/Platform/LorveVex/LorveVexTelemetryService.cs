@@ -6,7 +6,7 @@ using AOT;
 
 namespace Systems.Online.LorveVex
 {
-    public class LorveVexTelemetryService : Game.Common.Services.ITelemetryService
+    public class LorveVexTelemetryService : ITelemetryService
     {
         // each platform service should identify itself so they can be filtered to the appropriate leaders.
         // consult with a backend engineer for setting this to the correct value, since they need to define these.
